@@ -1,0 +1,74 @@
+using System.Diagnostics;
+using System.Threading.Tasks;
+using System;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using MiniExcelLibs;
+using OxyPlot.Axes;
+using OxyPlot.Series;
+using OxyPlot;
+using SqlSugar;
+
+namespace GARTARIA.ViewModels
+{
+    public partial class ReportsRechargeWindowModel : ObservableObject
+    {
+        [ObservableProperty]
+        public PlotModel plotViewModel;
+        [ObservableProperty]
+        public string windowTitle;
+        public ReportsRechargeWindowModel()
+        {
+            WindowTitle = "充值统计";
+        }
+
+        [RelayCommand]
+        public async Task WindowLoaded()
+        {
+            await QueryDataAsync();
+        }
+
+        private async Task QueryDataAsync()
+        {
+            DateTime startTime = DateTime.Now.AddDays(-30);
+            DateTime endtime = DateTime.Now;
+            var query = Global.Db.Queryable<FundsLog>()
+                .Where(i => i.CreateTime >= startTime && i.CreateTime <= endtime)
+                .GroupBy(i => i.CreateTime.Date)
+                .OrderBy(ip => ip.CreateTime.Date)
+                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal>
+                {
+                    Date = it.CreateTime.Date,
+                    Amount = SqlFunc.AggregateSum(it.OperateType == OperateType.现金充值 ? it.Amount : 0)
+                });
+
+            Debug.WriteLine(query.ToSqlString());
+
+            // 执行查询
+            var res = await query.ToListAsync();
+
+            PlotViewModel = new PlotModel();
+
+            var series1 = new LineSeries
+            {
+                Title = "现金充值（元）",
+                YAxisKey = "y",
+                MarkerType = MarkerType.None
+            };
+
+            for (int i = 0; i < res.Count; i++)
+            {
+                series1.Points.Add(new DataPoint(DateTimeAxis.ToDouble(res[i].Date), Convert.ToDouble(res[i].Amount)));
+            }
+
+            PlotViewModel.Series.Add(series1);
+
+            var xDateAxis = new DateTimeAxis() { Position = AxisPosition.Bottom, Title = "日期", MajorGridlineStyle = LineStyle.Solid, IsZoomEnabled = false, IsPanEnabled = false };
+            var yAxis1 = new LinearAxis() { Position = AxisPosition.Left, Title = "充值/元", MajorGridlineStyle = LineStyle.Solid, IsZoomEnabled = false, IsPanEnabled = false };
+            yAxis1.Minimum = 0;
+
+            PlotViewModel.Axes.Add(xDateAxis);
+            PlotViewModel.Axes.Add(yAxis1);
+        }
+    }
+}
