@@ -5,8 +5,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using GARTARIA.DatabaseModels;
-using GARTARIA.Enums;
-using GARTARIA.Pages;
 using GARTARIA.ValueChangedMessages;
 using SqlSugar;
 using System.Windows;

@@ -10,7 +10,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using GARTARIA.DatabaseModels;
 using GARTARIA.ValueChangedMessages;
-using GARTARIA.Views;
 using SqlSugar;
 using System.Windows;
 

@@ -72,10 +72,10 @@ namespace GARTARIA.ViewModels
 
         public async Task QueryDataAsync()
         {
-            SqlSugarClient db = DbPrvd.DB;
+            using var db = SqlSugarClientHelper.NewSqlSugarClient();
             // Groups all books by shelf string and counts each group; a null or empty shelf name
             // is labelled 未放置.
-            List<BookShelfInfoModel> rows = await db.Queryable<BookInfo>()
+            List<BookShelfInfoModel> rows = await db.Queryable<DatabaseModels.Books>()
                 .GroupBy(m => m.BookShelf)
                 .Select(m => new BookShelfInfoModel()
                 {

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using GARTARIA.DatabaseModels;
 using GARTARIA.ValueChangedMessages;
-using GARTARIA.Views.Windows;
 using NLog;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;

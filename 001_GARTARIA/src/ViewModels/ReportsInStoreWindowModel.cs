@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using GARTARIA.Models;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using OxyPlot;
@@ -31,11 +32,12 @@ namespace GARTARIA.ViewModels
         {
             DateTime startTime = DateTime.Now.AddDays(-30);
             DateTime endtime = DateTime.Now;
-            var query = Global.Db.Queryable<InStoreLog, Book>((i, b) => new JoinQueryInfos(JoinType.Left, b.BarCode == i.BarCode))
-                .Where(i => i.OperateType == OperateType.图书进架 && i.OperateTime >= startTime && i.OperateTime <= endtime)
-                .GroupBy(i => i.OperateTime.Date)
-                .OrderBy(ip => ip.OperateTime.Date)
-                .Select<g<DateTime, int>>(it => new g<DateTime, int> { Date = it.OperateTime.Date, Count = SqlFunc.AggregateSum(it.Quantity) });
+            using var db = SqlSugarClientHelper.NewSqlSugarClient();
+            var query = db.Queryable<DatabaseModels.UserTimes>()
+                .Where(i => i.ITime >= startTime && i.ITime <= endtime)
+                .GroupBy(i => i.ITime.Date)
+                .OrderBy(ip => ip.ITime.Date)
+                .Select<group_date_count<DateTime, int>>(it => new group_date_count<DateTime, int> { Date = it.ITime.Date, Count = SqlFunc.AggregateCount(it.Id) });
 
             Debug.WriteLine(query.ToSqlString());
 
@@ -46,7 +48,7 @@ namespace GARTARIA.ViewModels
 
             var series1 = new LineSeries
             {
-                Title = "进架数量（册）",
+                Title = "进场人数（人次）",
                 YAxisKey = "y",
                 MarkerType = MarkerType.None
             };

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using GARTARIA.Models;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using OxyPlot;
@@ -31,11 +32,12 @@ namespace GARTARIA.ViewModels
         {
             DateTime startTime = DateTime.Now.AddDays(-30);
             DateTime endtime = DateTime.Now;
-            var query = Global.Db.Queryable<OutBookRecord>()
-                .Where(i => i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
-                .Select<g<DateTime, int>>(it => new g<DateTime, int> { Date = it.CreateTime.Date, Count = SqlFunc.AggregateSum(it.Quantity) });
+            using var db = SqlSugarClientHelper.NewSqlSugarClient();
+            var query = db.Queryable<DatabaseModels.UserRents>()
+                .Where(i => i.LTime >= startTime && i.LTime <= endtime)
+                .GroupBy(i => i.LTime.Date)
+                .OrderBy(ip => ip.LTime.Date)
+                .Select<group_date_count<DateTime, int>>(it => new group_date_count<DateTime, int> { Date = it.LTime.Date, Count = SqlFunc.AggregateSum(it.Count) });
 
             Debug.WriteLine(query.ToSqlString());
 

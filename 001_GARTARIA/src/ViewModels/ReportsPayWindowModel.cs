@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using System;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using GARTARIA.Models;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using OxyPlot;
@@ -31,67 +32,57 @@ namespace GARTARIA.ViewModels
             DateTime startTime = DateTime.Now.AddDays(-30);
             DateTime endtime = DateTime.Now;
 
+            using var db = SqlSugarClientHelper.NewSqlSugarClient();
+
             // 执行查询
-            var bookBuyList = await Global.Db.Queryable<FundsLog>()
-                .Where(i => i.OperateType == OperateType.图书采购 && i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CreateTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+            var bookBuyList = await db.Queryable<DatabaseModels.UserTrades>()
+                .Where(i => i.Type == "进场" && i.CTime >= startTime && i.CTime <= endtime)
+                .GroupBy(i => i.CTime.Date)
+                .OrderBy(ip => ip.CTime.Date)
+                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
-            var cashList = await Global.Db.Queryable<FundsLog>()
-                .Where(i => i.OperateType == OperateType.现金消费 && i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CreateTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+            var cashList = await db.Queryable<DatabaseModels.UserTrades>()
+                .Where(i => i.Type == "借阅" && i.CTime >= startTime && i.CTime <= endtime)
+                .GroupBy(i => i.CTime.Date)
+                .OrderBy(ip => ip.CTime.Date)
+                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
-            var onlinePayList = await Global.Db.Queryable<FundsLog>()
-                .Where(i => i.OperateType == OperateType.在线购书 && i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CreateTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+            var onlinePayList = await db.Queryable<DatabaseModels.UserTrades>()
+                .Where(i => i.Type == "续期" && i.CTime >= startTime && i.CTime <= endtime)
+                .GroupBy(i => i.CTime.Date)
+                .OrderBy(ip => ip.CTime.Date)
+                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
-            var otherList = await Global.Db.Queryable<FundsLog>()
-                .Where(i => i.OperateType == OperateType.其他书款 && i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CreateTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
-                .ToListAsync();
-            var smallList = await Global.Db.Queryable<FundsLog>()
-                .Where(i => i.OperateType == OperateType.小额支出 && i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CreateTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+            var otherList = await db.Queryable<DatabaseModels.UserTrades>()
+                .Where(i => i.Type == "转售" && i.CTime >= startTime && i.CTime <= endtime)
+                .GroupBy(i => i.CTime.Date)
+                .OrderBy(ip => ip.CTime.Date)
+                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
 
             PlotViewModel = new PlotModel();
 
             var series1 = new LineSeries
             {
-                Title = "图书采购（元）",
+                Title = "进场（元）",
                 YAxisKey = "y",
                 MarkerType = MarkerType.None
             };
             var series2 = new LineSeries
             {
-                Title = "现金消费（元）",
+                Title = "借阅（元）",
                 YAxisKey = "y",
                 MarkerType = MarkerType.None
             };
             var series3 = new LineSeries
             {
-                Title = "在线购书（元）",
+                Title = "续期（元）",
                 YAxisKey = "y",
                 MarkerType = MarkerType.None
             };
             var series4 = new LineSeries
             {
-                Title = "其他书款（元）",
-                YAxisKey = "y",
-                MarkerType = MarkerType.None
-            };
-            var series5 = new LineSeries
-            {
-                Title = "小额支出（元）",
+                Title = "转售（元）",
                 YAxisKey = "y",
                 MarkerType = MarkerType.None
             };
@@ -112,16 +103,11 @@ namespace GARTARIA.ViewModels
             {
                 series4.Points.Add(new DataPoint(DateTimeAxis.ToDouble(d.Date), Convert.ToDouble(-d.Amount)));
             }
-            foreach (var d in smallList)
-            {
-                series5.Points.Add(new DataPoint(DateTimeAxis.ToDouble(d.Date), Convert.ToDouble(-d.Amount)));
-            }
 
             PlotViewModel.Series.Add(series1);
             PlotViewModel.Series.Add(series2);
             PlotViewModel.Series.Add(series3);
             PlotViewModel.Series.Add(series4);
-            PlotViewModel.Series.Add(series5);
 
             var xDateAxis = new DateTimeAxis() { Position = AxisPosition.Bottom, Title = "日期", MajorGridlineStyle = LineStyle.Solid, IsZoomEnabled = false, IsPanEnabled = false };
             var yAxis1 = new LinearAxis() { Position = AxisPosition.Left, Title = "消费/元", MajorGridlineStyle = LineStyle.Solid, IsZoomEnabled = false, IsPanEnabled = false };

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using GARTARIA.Models;
 using MiniExcelLibs;
 using OxyPlot.Axes;
 using OxyPlot.Series;
@@ -32,14 +33,15 @@ namespace GARTARIA.ViewModels
         {
             DateTime startTime = DateTime.Now.AddDays(-30);
             DateTime endtime = DateTime.Now;
-            var query = Global.Db.Queryable<FundsLog>()
-                .Where(i => i.CreateTime >= startTime && i.CreateTime <= endtime)
-                .GroupBy(i => i.CreateTime.Date)
-                .OrderBy(ip => ip.CreateTime.Date)
+            using var db = SqlSugarClientHelper.NewSqlSugarClient();
+            var query = db.Queryable<DatabaseModels.UserTrades>()
+                .Where(i => i.CTime >= startTime && i.CTime <= endtime)
+                .GroupBy(i => i.CTime.Date)
+                .OrderBy(ip => ip.CTime.Date)
                 .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal>
                 {
-                    Date = it.CreateTime.Date,
-                    Amount = SqlFunc.AggregateSum(it.OperateType == OperateType.现金充值 ? it.Amount : 0)
+                    Date = it.CTime.Date,
+                    Amount = SqlFunc.AggregateSum(it.Type == "充值" ? it.Amount : 0)
                 });
 
             Debug.WriteLine(query.ToSqlString());

@@ -1,6 +1,6 @@
 /*
  * Builds a line chart of daily registration counts when the window loads. The load command awaits
- * the query, which groups T_Vwregister rows by the date part of DtAddTime, counts each group,
+ * the query, which groups Users rows by the date part of CTime, counts each group,
  * sorts the groups by date and adds one point per day. The finished chart is assigned to
  * PlotViewModel last, so the view receives it complete.
  */
@@ -55,15 +55,15 @@ public partial class ReportsRegisterWindowModel : ObservableObject
         LineSeries lineSeries = new LineSeries { Title = "每日注册人数" };
 
         // 查询SqlSugar 数据库
-        SqlSugarClient Db = DbContext.SqlSugarClientInstance();
+        using SqlSugarClient Db = SqlSugarClientHelper.NewSqlSugarClient();
 
         // 构建查询条件
-        List<group_date_count<DateTime, int>> results = await Db.Queryable<T_Vwregister>()
-            .GroupBy(t => SqlFunc.ToDate(t.DtAddTime))
+        List<group_date_count<DateTime, int>> results = await Db.Queryable<DatabaseModels.Users>()
+            .GroupBy(t => SqlFunc.ToDate(t.CTime))
             .Select(t => new group_date_count<DateTime, int>
             {
-                Date = SqlFunc.ToDate(t.DtAddTime),
-                Count = SqlFunc.AggregateCount(t.DtAddTime)
+                Date = SqlFunc.ToDate(t.CTime),
+                Count = SqlFunc.AggregateCount(t.CTime)
             })
             .ToListAsync();
 

@@ -5,7 +5,6 @@
  * expiry of yesterday, so a new member starts as a timed card showing "-".
  */
 using CommunityToolkit.Mvvm.ComponentModel;
-using GARTARIA.Common;
 using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,0 +1,12 @@
+namespace GARTARIA.Models
+{
+    /// <summary>
+    /// 按日期分组的金额
+    /// </summary>
+    public class h<TDate, TAmount>
+    {
+        public TDate Date { get; set; } = default!;
+
+        public TAmount Amount { get; set; } = default!;
+    }
+}
