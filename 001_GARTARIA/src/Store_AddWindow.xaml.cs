@@ -95,7 +95,7 @@ namespace GARTARIA
                 }).ExecuteCommandAsync();
 
                 MessageWindowHelper.Show(this, "编辑成功");
-                Close();
+                DialogResult = true;
             }
             else
             {
@@ -133,7 +133,7 @@ namespace GARTARIA
                 }).ExecuteCommandAsync();
 
                 MessageWindowHelper.Show(this, "添加成功");
-                Close();
+                DialogResult = true;
             }
         }
 

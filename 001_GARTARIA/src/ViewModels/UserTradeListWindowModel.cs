@@ -1,0 +1,91 @@
+/*
+ * Lists the session store's trades one page at a time, newest first, with the member and the
+ * account joined, filtered by a member IC or name or an order number fragment. Load, search and a
+ * page change on this window's own page control reload the page.
+ */
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
+using GARTARIA.DatabaseModels;
+using GARTARIA.ValueChangedMessages;
+using SqlSugar;
+using System.Collections.ObjectModel;
+
+namespace GARTARIA.ViewModels
+{
+    public partial class UserTradeListWindowModel : ObservableRecipient, IRecipient<ListPageControlModelChangedMessage>
+    {
+        [ObservableProperty]
+        public string? searchKey;
+
+        [ObservableProperty]
+        public ObservableCollection<UserTradeInfoModel>? pageDatas;
+
+        [ObservableProperty]
+        public ListPageControlModel listPage;
+
+        [ObservableProperty]
+        public string? windowTitle;
+
+        public UserTradeListWindowModel()
+        {
+            WindowTitle = "余额记录";
+            listPage = new ListPageControlModel();
+        }
+
+        [RelayCommand]
+        public async Task WindowLoaded()
+        {
+            IsActive = true;
+            await QueryDataAsync();
+        }
+
+        [RelayCommand]
+        public void WindowClosed()
+        {
+            IsActive = false;
+        }
+
+        [RelayCommand]
+        public async Task Search()
+        {
+            await QueryDataAsync();
+        }
+
+        public async void Receive(ListPageControlModelChangedMessage message)
+        {
+            if (message.Value == ListPage)
+            {
+                await QueryDataAsync();
+            }
+        }
+
+        public async Task QueryDataAsync()
+        {
+            using var db = SqlSugarClientHelper.NewSqlSugarClient();
+            var datas = await db.Queryable<UserTrades>()
+                .LeftJoin<Users>((t, u) => t.UserId == u.Id)
+                .LeftJoin<Accounts>((t, u, a) => t.AccountId == a.Id)
+                .Where((t, u, a) => t.StoreId == App.Session.StoreId)
+                .WhereIF(SearchKey != null, (t, u, a) => u.IC.Contains(SearchKey!) || u.Name.Contains(SearchKey!) || t.OrderNumber!.Contains(SearchKey!))
+                .Select((t, u, a) => new UserTradeInfoModel
+                {
+                    Id = t.Id,
+                    UserId = t.UserId,
+                    UserName = u.Name,
+                    UserIC = u.IC,
+                    AccountId = t.AccountId,
+                    Account = a.Account,
+                    Amount = t.Amount,
+                    Balance = t.Balance,
+                    Type = t.Type,
+                    Note = t.Note,
+                    CTime = t.CTime,
+                    OrderNumber = t.OrderNumber
+                })
+                .OrderBy(d => d.CTime, OrderByType.Desc)
+                .ToPageListAsync(ListPage?.PageNumber ?? 1, ListPage?.PageSize ?? 20);
+            PageDatas = new ObservableCollection<UserTradeInfoModel>(datas);
+        }
+    }
+}
