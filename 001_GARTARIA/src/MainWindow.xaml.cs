@@ -43,7 +43,7 @@ namespace GARTARIA
                 mainWindowModel.StoreName = await db.Queryable<Stores>().Where(d => d.Id == App.Session.StoreId).Select(d => d.Name).FirstAsync();
                 mainWindowModel.StoreUserCount = await db.Queryable<UserTimes>().Where(d => d.StoreId == App.Session.StoreId).Where(d => d.OTime == null).CountAsync();
                 mainWindowModel.OutStoreBookCount = await db.Queryable<UserRents>().LeftJoin<Books>((d, b) => d.BookId == b.Id).Where((d, b) => b.StoreId == App.Session.StoreId).Where((d, b) => d.RTime == null).SumAsync((d, b) => d.Count);
-                mainWindowModel.updateTimeTip = $"更新时间：{DateTime.Now.ToString("HH:mm")}";
+                mainWindowModel.UpdateTimeTip = $"更新时间：{DateTime.Now.ToString("HH:mm")}";
             }
             catch { }
         }
