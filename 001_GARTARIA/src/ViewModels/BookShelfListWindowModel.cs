@@ -76,6 +76,7 @@ namespace GARTARIA.ViewModels
             // Groups all books by shelf string and counts each group; a null or empty shelf name
             // is labelled 未放置.
             List<BookShelfInfoModel> rows = await db.Queryable<DatabaseModels.Books>()
+                .WhereIF(SearchKey != null, m => m.BookShelf.Contains(SearchKey))
                 .GroupBy(m => m.BookShelf)
                 .Select(m => new BookShelfInfoModel()
                 {

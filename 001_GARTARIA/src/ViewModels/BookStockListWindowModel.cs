@@ -54,7 +54,7 @@ namespace GARTARIA.ViewModels
 
         public BookStockListWindowModel()
         {
-            WindowTitle = "门店列表";
+            WindowTitle = "库存列表";
             // Sets the backing field directly, so no change notification is raised. The pager
             // model exists before any binding reads ListPage, and Receive later compares incoming
             // messages against this instance.
