@@ -76,7 +76,8 @@ namespace GARTARIA
 							Url = d.Url,
 							Count = d.Count,
 							Year = d.Year,
-							StoreId = d.StoreId
+							StoreId = d.StoreId,
+							CTime = d.CTime
 						}).FirstAsync();
 			}
 			//设置默认值

@@ -101,7 +101,8 @@ namespace GARTARIA.ViewModels
                     Note = d.Note,
                     Phone = d.Phone,
                     Pic = d.Pic,
-                    Sex = d.Sex
+                    Sex = d.Sex,
+                    StoreId = d.StoreId
                 }).FirstAsync();              
             }
 
