@@ -108,7 +108,7 @@ CREATE TABLE [UserOperates] (
     [AccountId] UNIQUEIDENTIFIER NOT NULL,
     [Amount] DECIMAL(18, 2) NOT NULL,
     [Count] INT NOT NULL,
-    [Desc] NVARCHAR(500) NOT NULL,
+    [Desc] NVARCHAR(1000) NOT NULL,
     [Operate] NVARCHAR(20) NOT NULL,
     [OTime] DATETIME NOT NULL
 );

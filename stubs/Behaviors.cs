@@ -1,5 +1,5 @@
 /*
- * Stand-in for Microsoft.Xaml.Behaviors.Wpf, which is not served here; only what GARTARIA uses:
+ * Stand-in for Microsoft.Xaml.Behaviors.Wpf, a package this build does without; only what GARTARIA uses:
  * behaviours attached to an element through Interaction.Behaviors, and Interaction.Triggers holding
  * EventTriggers whose InvokeCommandActions run a command when the element raises the named event.
  * The triggers and actions are freezables, so their bindings reach the element's DataContext.

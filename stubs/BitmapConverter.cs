@@ -1,5 +1,5 @@
 /*
- * Stand-in for OpenCvSharp4.Extensions, which is not served here: BitmapConverter.ToBitmap, the one
+ * Stand-in for OpenCvSharp4.Extensions, a package this build does without: BitmapConverter.ToBitmap, the one
  * member GARTARIA calls, turns a camera frame into a System.Drawing.Bitmap through OpenCvSharp4's PNG
  * encoder.
  */

@@ -1,5 +1,5 @@
 /*
- * Stand-in for Tencent.QCloud.Cos.Sdk (COSXML), which is not served here; only the members GARTARIA
+ * Stand-in for Tencent.QCloud.Cos.Sdk (COSXML), the client of a cloud store; only the members GARTARIA
  * calls. The cloud object store can't be had, so each object is kept as a file in a folder per bucket
  * under a local folder: the setting COSXML_LOCAL_FOLDER (an environment variable), a temp folder by
  * default. Region and credentials mean nothing to that folder and are not kept.

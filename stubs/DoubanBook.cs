@@ -1,6 +1,6 @@
 /*
- * Stand-in for the ISBN client lhstudios.doubanisbn, which is not served here, for an online service
- * that can't be had. SearchByIsbnAsync asks the service at the address in the setting
+ * Stand-in for the ISBN client lhstudios.doubanisbn, the client of an online service that can't be
+ * had. SearchByIsbnAsync asks the service at the address in the setting
  * ISBN_SERVICE_URL (an environment variable; none by default) with GET {address}/{isbn} and reads
  * its JSON into the fields GARTARIA reads; null when the book is not found (404).
  */

@@ -1,5 +1,5 @@
 /*
- * Stand-in for OxyPlot.Wpf, which is not served here: PlotView, a renderer, is replaced by a plain
+ * Stand-in for OxyPlot.Wpf, a renderer: its PlotView is replaced by a plain
  * control whose Model holds OxyPlot.Core's PlotModel and that shows each series' title and its points
  * (the day and the value) as text.
  */
@@ -16,7 +16,7 @@ namespace OxyPlot.Wpf;
 public class PlotView : ContentControl
 {
     public static readonly DependencyProperty ModelProperty = DependencyProperty.Register(nameof(Model), typeof(PlotModel), typeof(PlotView),
-        new PropertyMetadata(null, (d, e) => ((PlotView)d).Show((PlotModel?)e.NewValue)));
+        new PropertyMetadata(null, (d, e) => d.Dispatcher.BeginInvoke(((PlotView)d).Show)));
 
     public PlotModel? Model
     {
@@ -24,10 +24,11 @@ public class PlotView : ContentControl
         set => SetValue(ModelProperty, value);
     }
 
-    private void Show(PlotModel? model)
+    // Drawn once the work under way on the UI thread is done, as the series are added after the model is set.
+    private void Show()
     {
         var panel = new StackPanel();
-        foreach (var series in model?.Series.OfType<DataPointSeries>() ?? Enumerable.Empty<DataPointSeries>())
+        foreach (var series in Model?.Series.OfType<DataPointSeries>() ?? Enumerable.Empty<DataPointSeries>())
         {
             panel.Children.Add(new TextBlock { Text = series.Title });
             foreach (var point in series.Points)

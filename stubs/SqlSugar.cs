@@ -1,5 +1,5 @@
 /*
- * Stand-in for SqlSugarCore, which is not served here: only the members GARTARIA calls. It does the
+ * Stand-in for SqlSugarCore, a package this build does without: only the members GARTARIA calls. It does the
  * real work by handing the LINQ expressions on to linq2db, which turns them into SQL, with
  * Microsoft.Data.SqlClient behind DbType.SqlServer. Tables and columns are named as the classes and
  * properties; SugarColumn is linq2db's column attribute, so IsPrimaryKey and IsIdentity map as they
@@ -225,7 +225,7 @@ public class SugarQueryable<T>
     public Task<List<T>> ToListAsync() => client.RunAsync(() => Query.ToListAsync());
 
     public Task<List<T>> ToPageListAsync(int pageIndex, int pageSize) =>
-        client.RunAsync(() => Query.Skip((pageIndex - 1) * pageSize).Take(pageSize).ToListAsync());
+        client.RunAsync(() => Query.Skip((Math.Max(pageIndex, 1) - 1) * pageSize).Take(pageSize).ToListAsync());
 
     public Task<int> CountAsync() => client.RunAsync(() => Query.CountAsync());
 
@@ -353,8 +353,6 @@ public class SugarQueryable<T, T2> : JoinedQueryable<JoinRow<T, T2>>
         return this;
     }
 
-    public SugarQueryable<T, T2> WhereIF(bool condition, Expression<Func<T, T2, bool>> predicate) => condition ? Where(predicate) : this;
-
     public SugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, TResult>> selector) => SelectRows<TResult>(selector);
 
     public Task<TResult> SumAsync<TResult>(Expression<Func<T, T2, TResult>> selector) => SumRows<TResult>(selector);
@@ -376,8 +374,6 @@ public class SugarQueryable<T, T2, T3> : JoinedQueryable<JoinRow<T, T2, T3>>
 
     public SugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, TResult>> selector) => SelectRows<TResult>(selector);
 
-    public Task<TResult> SumAsync<TResult>(Expression<Func<T, T2, T3, TResult>> selector) => SumRows<TResult>(selector);
-
     public SugarQueryable<T, T2, T3, T4> LeftJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> on) where T4 : class => new(Client, Join<T4, JoinRow<T, T2, T3, T4>>(on));
 }
 
@@ -394,8 +390,6 @@ public class SugarQueryable<T, T2, T3, T4> : JoinedQueryable<JoinRow<T, T2, T3, 
     public SugarQueryable<T, T2, T3, T4> WhereIF(bool condition, Expression<Func<T, T2, T3, T4, bool>> predicate) => condition ? Where(predicate) : this;
 
     public SugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, TResult>> selector) => SelectRows<TResult>(selector);
-
-    public Task<TResult> SumAsync<TResult>(Expression<Func<T, T2, T3, T4, TResult>> selector) => SumRows<TResult>(selector);
 }
 
 internal class ParameterReplacer : ExpressionVisitor

@@ -1,5 +1,5 @@
 /*
- * Stand-in for MahApps.Metro, which is not served here: only the extension TryFindParent<T>, the
+ * Stand-in for MahApps.Metro, a UI toolkit this build does without: only the extension TryFindParent<T>, the
  * nearest ancestor of type T in the visual tree, else in the logical tree; null when there is none.
  */
 using System.Windows;

@@ -13,7 +13,7 @@ namespace GARTARIA.ViewModels
         public UserInfoModel? user;
 
         [ObservableProperty]
-        [Range(typeof(decimal), "0.00", "100000.00", ErrorMessage = "充值金额必须为大于等于0.00且小于100000.00")]
+        [Range(typeof(decimal), "0.01", "100000.00", ErrorMessage = "充值金额必须为大于等于0.01且小于100000.00")]
         public decimal amount;
 
         [ObservableProperty]
