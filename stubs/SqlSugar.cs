@@ -42,9 +42,6 @@ public static class SqlFunc
     public static TResult AggregateSum<TResult>(TResult value) => throw new NotSupportedException("AggregateSum 只能用于分组查询");
 
     public static int AggregateCount<T>(T value) => throw new NotSupportedException("AggregateCount 只能用于分组查询");
-
-    [Sql.Expression("CAST({0} AS DATE)")]
-    public static DateTime ToDate(DateTime value) => value.Date;
 }
 
 public class SqlSugarClient : IDisposable

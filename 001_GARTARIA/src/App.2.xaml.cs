@@ -65,13 +65,13 @@ namespace GARTARIA
 
                 await db.Insertable(new UserOperates() { Id = Guid.NewGuid(), UserId = member.Id, StoreId = App.Session.StoreId.Value, AccountId = App.Session.AccountId, Amount = operateRechargeWindowModel.Amount, Count = 1, Desc = $"会员余额（￥{balance:f2}→￥{member.Balance:f2}）", Operate = "充值", OTime = DateTime.Now }).ExecuteCommandAsync();
 
-                db.CommitTran();
-
                 userTrade = await db.Queryable<UserTrades>().Where(d => d.Id == userTrade.Id).FirstAsync();
 
                 userTrade.OrderNumber = $"1{App.UserIndex:d4}{App.Session.StoreIndex:d3}{DateTime.Today:yyMMdd}{userTrade.Index:d6}";
 
                 await db.Updateable(userTrade).ExecuteCommandAsync();
+
+                db.CommitTran();
             }
             catch (Exception ex)
             {
@@ -207,7 +207,7 @@ namespace GARTARIA
         private void DispatcherTimer_Tick(object sender, EventArgs e)
         {
             frame.NextFrame(src);
-            System.Drawing.Bitmap cameraData = OpenCvSharp.Extensions.BitmapConverter.ToBitmap(src);
+            using System.Drawing.Bitmap cameraData = OpenCvSharp.Extensions.BitmapConverter.ToBitmap(src);
             iCamera.Source = BitmapToBitmapImage(cameraData);
         }
 
@@ -230,7 +230,7 @@ namespace GARTARIA
                 return;
             }
 
-            string file = Path.GetTempFileName() + ".jpg";
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".jpg");
             var jpgEncoder = new System.Windows.Media.Imaging.JpegBitmapEncoder();
             jpgEncoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create((System.Windows.Media.Imaging.BitmapSource)iPicture.Source));
 
@@ -256,6 +256,10 @@ namespace GARTARIA
             {
                 MessageWindowHelper.Show(this, "图片上传失败");
             }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         private void Camera_Click(object sender, RoutedEventArgs e) => iPicture.Source = iCamera.Source?.Clone();
@@ -266,6 +270,8 @@ namespace GARTARIA
             {
                 dispatcherTimer.Stop();
             }
+            frame?.Dispose();
+            src.Dispose();
         }
     }
 

@@ -133,6 +133,7 @@ namespace GARTARIA
 					}
 				}
 				var book=await db.Queryable<Books>().FirstAsync(d=>d.Id==operateOutBookWindowModel.Book.Id);
+				operateOutBookWindowModel.Book.Count = book.Count;
 				if(book.Count< operateOutBookWindowModel.Count)
 				{
 					if (!MessageWindowHelper.Show(this, "当前图书库存低于借出数量，确认是否继续借出！"))

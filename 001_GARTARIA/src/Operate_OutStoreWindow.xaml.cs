@@ -100,10 +100,10 @@ namespace GARTARIA
                         OTime = DateTime.Now,
                         Amount = operateOutStoreWindowModel.Amount
                     }).ExecuteCommandAsync();
-                    db.CommitTran();
                     userTrade= await db.Queryable<UserTrades>().Where(d=>d.Id==userTrade.Id).FirstAsync();
                     userTrade.OrderNumber = $"1{App.UserIndex:d4}{App.Session.StoreIndex:d3}{DateTime.Today:yyMMdd}{userTrade.Index:d6}";
                     await db.Updateable(userTrade).ExecuteCommandAsync();
+                    db.CommitTran();
                 }
                 catch (Exception ex) { 
                     db.RollbackTran();

@@ -33,8 +33,8 @@ namespace GARTARIA
         {
             string fileName = System.IO.Path.GetTempPath() + workId;
 
-            QRCodeHelper.NewQrcode("https://scan-upload.example/imgupload.html?workid=" + workId)
-                .Save(fileName);
+            using var qrcode = QRCodeHelper.NewQrcode("https://scan-upload.example/imgupload.html?workid=" + workId);
+            qrcode.Save(fileName);
             scanToPhoneWindowModel.QrCodeFileName = fileName;
         }
 

@@ -1,5 +1,5 @@
 /*
- * Loads a per-shelf book count from the database into PageDatas when the window loads, when Search
+ * Loads a page of per-shelf book counts into PageDatas when the window loads, when Search
  * runs, and when this window's own paging model reports a change. Paging messages only arrive
  * while the window is active: WindowLoaded sets IsActive, which registers this recipient with the
  * messenger, and WindowClosed clears it. Each query replaces the whole collection rather than
@@ -83,7 +83,7 @@ namespace GARTARIA.ViewModels
                     BookShelf = string.IsNullOrEmpty(m.BookShelf) ? "未放置" : m.BookShelf,
                     Count = SqlFunc.AggregateCount(m.BookShelf),
                 })
-                .ToListAsync();
+                .ToPageListAsync(ListPage?.PageNumber ?? 1, ListPage?.PageSize ?? 20);
             // A new collection is assigned so the property change swaps the bound list in one
             // step.
             PageDatas = new ObservableCollection<BookShelfInfoModel>(rows);

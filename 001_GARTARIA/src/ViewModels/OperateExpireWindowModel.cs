@@ -18,7 +18,6 @@ namespace GARTARIA.ViewModels
     {
         [ObservableProperty]
         public UserInfoModel user;
-        [Range(1, 100, ErrorMessage = "续期时长必须为大于等于1且小于100")]
         public int month;
         [ObservableProperty]
         [Range(0.00, 100000.00, ErrorMessage = "金额必须为大于等于0.00且小于100000.00")]
@@ -36,6 +35,7 @@ namespace GARTARIA.ViewModels
             WindowTitle = "续期";
         }
 
+        [Range(1, 100, ErrorMessage = "续期时长必须为大于等于1且小于100")]
         public int Month
         {
             get => month;
@@ -128,11 +128,11 @@ namespace GARTARIA.ViewModels
                     Operate = "续期",
                     OTime = DateTime.Now
                 }).ExecuteCommandAsync();
-                db.CommitTran();
-
                 userTrade = await db.Queryable<UserTrades>().Where(d => d.Id == userTrade.Id).FirstAsync();
                 userTrade.OrderNumber = $"1{App.UserIndex:d4}{App.Session.StoreIndex:d3}{DateTime.Today:yyMMdd}{userTrade.Index:d6}";
                 await db.Updateable(userTrade).ExecuteCommandAsync();
+
+                db.CommitTran();
             }
             catch (Exception cex)
             {

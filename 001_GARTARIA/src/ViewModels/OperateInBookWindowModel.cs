@@ -105,7 +105,7 @@ namespace GARTARIA.ViewModels
                 MessageWindowHelper.Show(owner, results.FirstOrDefault()?.ErrorMessage ?? "输入错误", false);
                 return;
             }
-            if (RentDay < 1)
+            if (RTime.Date < LTime.Date)
             {
                 MessageWindowHelper.Show(owner, "实际归还日期不能小于借出日期", false);
                 return;
@@ -121,7 +121,8 @@ namespace GARTARIA.ViewModels
                 }
                 user.Balance -= Amount;
                 var book = await db.Queryable<Books>().FirstAsync(d => d.Id == Book.Id);
-                book.Count = Book.Count + Count;
+                Book.Count = book.Count;
+                book.Count = Book.Count + (IsSell ? 0 : Count);
                 var userRent = await db.Queryable<UserRents>().Where(d => d.BookId == Book.Id).Where(d => d.UserId == User.Id).FirstAsync(d => d.RTime == null);
                 userRent.RTime = RTime;
                 userRent.Amount = Amount;
@@ -143,10 +144,10 @@ namespace GARTARIA.ViewModels
                     {
                         await db.Insertable(new UserOperates { Id = Guid.NewGuid(), UserId = user.Id, StoreId = (Guid)App.Session.StoreId, AccountId = App.Session.AccountId, Amount = Amount, Count = Count, Desc = $"图书转售（{LTime:yyyy-MM-dd}→{RTime:yyyy-MM-dd}）；{book?.Name}（{book?.ISBN}）", Operate = "转售", OTime = DateTime.Now }).ExecuteCommandAsync();
                     }
-                    db.CommitTran();
                     userTrade = await db.Queryable<UserTrades>().Where(d => d.Id == userTrade.Id).FirstAsync();
                     userTrade.OrderNumber = $"1{App.UserIndex:d4}{App.Session.StoreIndex:d3}{DateTime.Today:yyMMdd}{userTrade.Index:d6}";
                     await db.Updateable(userTrade).ExecuteCommandAsync();
+                    db.CommitTran();
                 }
                 catch (Exception e)
                 {

@@ -59,10 +59,10 @@ public partial class ReportsRegisterWindowModel : ObservableObject
 
         // 构建查询条件
         List<group_date_count<DateTime, int>> results = await Db.Queryable<DatabaseModels.Users>()
-            .GroupBy(t => SqlFunc.ToDate(t.CTime))
+            .GroupBy(t => t.CTime.Date)
             .Select(t => new group_date_count<DateTime, int>
             {
-                Date = SqlFunc.ToDate(t.CTime),
+                Date = t.CTime.Date,
                 Count = SqlFunc.AggregateCount(t.CTime)
             })
             .ToListAsync();
@@ -80,6 +80,7 @@ public partial class ReportsRegisterWindowModel : ObservableObject
 
         // 将数据系列添加到画布模型中
         plotModel.Series.Add(lineSeries);
+        plotModel.Axes.Add(new DateTimeAxis() { Position = AxisPosition.Bottom, Title = "日期" });
 
         // 更新视图模型
         PlotViewModel = plotModel;

@@ -68,7 +68,7 @@ namespace GARTARIA.ViewModels
             var result = new Operate_OutStoreWindow(m, userTime) { Owner = Application.Current.MainWindow }.ShowDialog();
             if (result == true)
             {
-                CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Unregister<ValueChangedMessages.UserTimeInfoModelChangedMessage>(this);
+                CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Send(new ValueChangedMessages.UserTimeInfoModelChangedMessage(this));
             }
         }
     }

@@ -1,7 +1,7 @@
 /*
  * Lists the session store's entries one page at a time, newest first, with the member and the
- * account joined, filtered by a member IC or name fragment. Load, search and a page change on this
- * window's own page control reload the page.
+ * account joined, filtered by a member IC or name fragment. Load, search, a page change on this
+ * window's own page control and a member leaving the store reload the page.
  */
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -13,7 +13,8 @@ using System.Collections.ObjectModel;
 
 namespace GARTARIA.ViewModels
 {
-    public partial class UserTimeListWindowModel : ObservableRecipient, IRecipient<ListPageControlModelChangedMessage>
+    public partial class UserTimeListWindowModel : ObservableRecipient,
+        IRecipient<ListPageControlModelChangedMessage>, IRecipient<UserTimeInfoModelChangedMessage>
     {
         [ObservableProperty]
         public string? searchKey;
@@ -58,6 +59,11 @@ namespace GARTARIA.ViewModels
             {
                 await QueryDataAsync();
             }
+        }
+
+        public async void Receive(UserTimeInfoModelChangedMessage message)
+        {
+            await QueryDataAsync();
         }
 
         public async Task QueryDataAsync()
