@@ -49,7 +49,15 @@ namespace syralix
                     _backgroundWorker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
                     _backgroundWorker.DoWork += BackgroundWorker_DoWork;
                     _backgroundWorker.ProgressChanged += (s, e) => { activating?.Invoke(); };
-                    _backgroundWorker.RunWorkerCompleted += (s, e) => { _backgroundWorker.Dispose(); };
+                    _backgroundWorker.RunWorkerCompleted += (s, e) =>
+                    {
+                        _backgroundWorker.Dispose();
+                        // Another copy took the port first, so this one exits as if it had found the listener.
+                        if (e.Error is SocketException { SocketErrorCode: SocketError.AddressAlreadyInUse })
+                        {
+                            exiting?.Invoke();
+                        }
+                    };
                     _backgroundWorker.RunWorkerAsync(_port);
                 }
             });
@@ -57,6 +65,11 @@ namespace syralix
 
         public static void Exit()
         {
+            // A copy that never started a listener has none to end.
+            if (_backgroundWorker == null)
+            {
+                return;
+            }
             exiting = true;
             // Cleared before connecting so that Exit's own connection does not trigger activating.
             reporting = false;
@@ -72,7 +85,7 @@ namespace syralix
 
             while (!exiting)
             {
-                tcpListener.AcceptTcpClient();
+                tcpListener.AcceptTcpClient().Close();
                 if (reporting)
                 {
                     _backgroundWorker.ReportProgress(0);

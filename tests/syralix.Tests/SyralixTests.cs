@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Runtime.Loader;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -57,6 +58,23 @@ namespace syralix.Tests
             Assert.True(secondExited);
             Assert.Same(activated.Task, await Task.WhenAny(activated.Task, Task.Delay(10000)));
             ProcessExlusion.Exit();
+        }
+
+        [Fact]
+        public async Task ProcessExlusion_SecondCopyExitsWithoutError()
+        {
+            var port = FreePort();
+            var firstCopy = new TcpListener(IPAddress.Loopback, port);
+            firstCopy.Start();
+            // A fresh load of the library stands for the second copy's own process.
+            var secondCopy = new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(ProcessExlusion).Assembly.Location).GetType(typeof(ProcessExlusion).FullName!)!;
+            var exited = false;
+
+            await (Task)secondCopy.GetMethod(nameof(ProcessExlusion.RunAsync))!.Invoke(null, new object?[] { port, null, (Action)(() => exited = true) })!;
+            secondCopy.GetMethod(nameof(ProcessExlusion.Exit))!.Invoke(null, null);
+
+            Assert.True(exited);
+            firstCopy.Stop();
         }
 
         [Fact]
