@@ -35,29 +35,29 @@ namespace GARTARIA.ViewModels
             using var db = SqlSugarClientHelper.NewSqlSugarClient();
 
             // 执行查询
-            var bookBuyList = await db.Queryable<DatabaseModels.UserTrades>()
+            var inStoreList = await db.Queryable<DatabaseModels.UserTrades>()
                 .Where(i => i.Type == "进场" && i.CTime >= startTime && i.CTime <= endtime)
                 .GroupBy(i => i.CTime.Date)
                 .OrderBy(ip => ip.CTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+                .Select<group_date_amount<DateTime, decimal>>(it => new group_date_amount<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
-            var cashList = await db.Queryable<DatabaseModels.UserTrades>()
+            var rentList = await db.Queryable<DatabaseModels.UserTrades>()
                 .Where(i => i.Type == "借阅" && i.CTime >= startTime && i.CTime <= endtime)
                 .GroupBy(i => i.CTime.Date)
                 .OrderBy(ip => ip.CTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+                .Select<group_date_amount<DateTime, decimal>>(it => new group_date_amount<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
-            var onlinePayList = await db.Queryable<DatabaseModels.UserTrades>()
+            var expireList = await db.Queryable<DatabaseModels.UserTrades>()
                 .Where(i => i.Type == "续期" && i.CTime >= startTime && i.CTime <= endtime)
                 .GroupBy(i => i.CTime.Date)
                 .OrderBy(ip => ip.CTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+                .Select<group_date_amount<DateTime, decimal>>(it => new group_date_amount<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
-            var otherList = await db.Queryable<DatabaseModels.UserTrades>()
+            var sellList = await db.Queryable<DatabaseModels.UserTrades>()
                 .Where(i => i.Type == "转售" && i.CTime >= startTime && i.CTime <= endtime)
                 .GroupBy(i => i.CTime.Date)
                 .OrderBy(ip => ip.CTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
+                .Select<group_date_amount<DateTime, decimal>>(it => new group_date_amount<DateTime, decimal> { Date = it.CTime.Date, Amount = SqlFunc.AggregateSum(it.Amount) })
                 .ToListAsync();
 
             PlotViewModel = new PlotModel();
@@ -87,19 +87,19 @@ namespace GARTARIA.ViewModels
                 MarkerType = MarkerType.None
             };
 
-            foreach (var d in bookBuyList)
+            foreach (var d in inStoreList)
             {
                 series1.Points.Add(new DataPoint(DateTimeAxis.ToDouble(d.Date), Convert.ToDouble(-d.Amount)));
             }
-            foreach (var d in cashList)
+            foreach (var d in rentList)
             {
                 series2.Points.Add(new DataPoint(DateTimeAxis.ToDouble(d.Date), Convert.ToDouble(-d.Amount)));
             }
-            foreach (var d in onlinePayList)
+            foreach (var d in expireList)
             {
                 series3.Points.Add(new DataPoint(DateTimeAxis.ToDouble(d.Date), Convert.ToDouble(-d.Amount)));
             }
-            foreach (var d in otherList)
+            foreach (var d in sellList)
             {
                 series4.Points.Add(new DataPoint(DateTimeAxis.ToDouble(d.Date), Convert.ToDouble(-d.Amount)));
             }

@@ -38,7 +38,7 @@ namespace GARTARIA.ViewModels
                 .Where(i => i.CTime >= startTime && i.CTime <= endtime)
                 .GroupBy(i => i.CTime.Date)
                 .OrderBy(ip => ip.CTime.Date)
-                .Select<h<DateTime, decimal>>(it => new h<DateTime, decimal>
+                .Select<group_date_amount<DateTime, decimal>>(it => new group_date_amount<DateTime, decimal>
                 {
                     Date = it.CTime.Date,
                     Amount = SqlFunc.AggregateSum(it.Type == "充值" ? it.Amount : 0)

@@ -3,7 +3,7 @@ namespace GARTARIA.Models
     /// <summary>
     /// 按日期分组的金额
     /// </summary>
-    public class h<TDate, TAmount>
+    public class group_date_amount<TDate, TAmount>
     {
         public TDate Date { get; set; } = default!;
 
