@@ -30,7 +30,7 @@ namespace GARTARIA
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            dispatcherTimer.Tick += new EventHandler(DispatcherTimer_Tick);
+            dispatcherTimer.Tick += DispatcherTimer_Tick;
             Login();
         }
 

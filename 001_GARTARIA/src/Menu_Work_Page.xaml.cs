@@ -144,14 +144,14 @@ namespace GARTARIA
                     Owner = Application.Current.MainWindow
                 };
                 //  选中用户后进行替换
-                window.OnSelectUserChanged += new EventHandler<SelectUserChangedEventArgs>(async (s, r) =>
+                window.OnSelectUserChanged += async (s, r) =>
                 {
                     icBox.Text = r.User?.IC;
                     menuWorkPageModel.SearchKey = r.User?.IC;
                     menuWorkPageModel.User = r.User;
 
                     await menuWorkPageModel.QueryDataAsync();
-                });
+                };
 
                 if (window.ShowDialog() != true)
                 {

@@ -32,11 +32,11 @@ namespace GARTARIA
 			operateOutBookWindowModel.ISBNSearchCommand = new CommunityToolkit.Mvvm.Input.RelayCommand<string>(async (isbn) =>
 			{
 				operateOutBookWindowModel.SearchKey = isbn;
-				var val = new List<System.ComponentModel.DataAnnotations.ValidationResult>() as ICollection<System.ComponentModel.DataAnnotations.ValidationResult>;
+				var validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
 				var context = new ValidationContext(operateOutBookWindowModel);
-				if (!Validator.TryValidateObject(operateOutBookWindowModel, context, val, true))
+				if (!Validator.TryValidateObject(operateOutBookWindowModel, context, validationResults, true))
 				{
-					MessageWindowHelper.Show(Application.Current.MainWindow,  val?.FirstOrDefault()?.ErrorMessage ?? "输入错误");
+					MessageWindowHelper.Show(Application.Current.MainWindow,  validationResults.FirstOrDefault()?.ErrorMessage ?? "输入错误");
 					return;
 				}
 				await QueryBookAsync();
@@ -110,11 +110,11 @@ namespace GARTARIA
 				return;
 			}
 			//数据验证
-			var val = new List<System.ComponentModel.DataAnnotations.ValidationResult>() as ICollection<System.ComponentModel.DataAnnotations.ValidationResult>;
+			var validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
 			var context = new ValidationContext(operateOutBookWindowModel);
-			if (!Validator.TryValidateObject(operateOutBookWindowModel, context, val, true))
+			if (!Validator.TryValidateObject(operateOutBookWindowModel, context, validationResults, true))
 			{
-                MessageWindowHelper.Show(this, val?.FirstOrDefault()?.ErrorMessage ?? "输入错误");
+                MessageWindowHelper.Show(this, validationResults.FirstOrDefault()?.ErrorMessage ?? "输入错误");
 				return;
 			}
 			if(operateOutBookWindowModel.RentDay<1)

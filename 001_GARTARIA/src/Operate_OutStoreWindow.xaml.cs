@@ -44,11 +44,11 @@ namespace GARTARIA
 
         private  async void opreate_InStoreClick(object sender, RoutedEventArgs e)
         {
-            var val = new List<System.ComponentModel.DataAnnotations.ValidationResult>() as ICollection<System.ComponentModel.DataAnnotations.ValidationResult>;
+            var validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
             var context = new ValidationContext(operateOutStoreWindowModel);
-            if (!Validator.TryValidateObject(operateOutStoreWindowModel, context, val, true))
+            if (!Validator.TryValidateObject(operateOutStoreWindowModel, context, validationResults, true))
             {
-                MessageWindowHelper.Show(this, val?.FirstOrDefault()?.ErrorMessage ??"输入错误");
+                MessageWindowHelper.Show(this, validationResults.FirstOrDefault()?.ErrorMessage ??"输入错误");
                 return;
             }
             if (operateOutStoreWindowModel.ITime > operateOutStoreWindowModel.OTime)

@@ -137,7 +137,7 @@ public partial class BookAddWindowModel : ObservableValidator
     {
         // Moving focus away lets a binding that updates on lost focus push the typed text into
         // ISBN before it is checked.
-        _ = (textBox as UIElement)?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+        _ = textBox?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         if (string.IsNullOrWhiteSpace(ISBN))
         {
             return;

@@ -48,7 +48,7 @@ namespace GARTARIA.ViewModels
         [RelayCommand]
         public async Task ICSearch(TextBox textBox)
         {
-            (textBox as TextBox)?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            textBox?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
 
             var validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
             var isValid = Validator.TryValidateObject(this, new ValidationContext(this), validationResults, true);

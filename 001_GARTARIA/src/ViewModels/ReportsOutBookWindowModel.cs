@@ -55,7 +55,7 @@ namespace GARTARIA.ViewModels
 
             for (int i = 0; i < res.Count; i++)
             {
-                series1.Points.Add(new DataPoint(DateTimeAxis.ToDouble(res[i].Date), (double)res[i].Count));
+                series1.Points.Add(new DataPoint(DateTimeAxis.ToDouble(res[i].Date), res[i].Count));
             }
             PlotViewModel.Series.Add(series1);
 
