@@ -43,7 +43,7 @@ namespace GARTARIA
             });
         }
 
-        private async void opreate_InStoreClick(object sender, RoutedEventArgs e)
+        private async void Operate_InStoreClick(object sender, RoutedEventArgs e)
         {
             using (var db = SqlSugarClientHelper.NewSqlSugarClient())
             {

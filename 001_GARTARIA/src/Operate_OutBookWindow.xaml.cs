@@ -102,7 +102,7 @@ namespace GARTARIA
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private async void opreate_RentClick(object sender, RoutedEventArgs e)
+		private async void Operate_RentClick(object sender, RoutedEventArgs e)
 		{
 			if (operateOutBookWindowModel.Book.Id == Guid.Empty)
 			{

@@ -42,7 +42,7 @@ namespace GARTARIA
             }
 		}
 
-        private  async void opreate_InStoreClick(object sender, RoutedEventArgs e)
+        private  async void Operate_OutStoreClick(object sender, RoutedEventArgs e)
         {
             var validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
             var context = new ValidationContext(operateOutStoreWindowModel);

@@ -32,7 +32,7 @@ namespace GARTARIA
 
         }
 
-        private async void opreate_RechargeClick(object sender, RoutedEventArgs e)
+        private async void Operate_RechargeClick(object sender, RoutedEventArgs e)
         {
             ICollection<System.ComponentModel.DataAnnotations.ValidationResult> validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
             if (Validator.TryValidateObject(operateRechargeWindowModel, new ValidationContext(operateRechargeWindowModel), validationResults, true) == false)
