@@ -30,10 +30,10 @@ public partial class Menu_SettingPage : Page
 
     private void Setting_Combo_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
-        Combo_ListWindow account_ListWindow = new()
+        Combo_ListWindow combo_ListWindow = new()
         {
             Owner = App.Current.MainWindow
         };
-        account_ListWindow.ShowDialog();
+        combo_ListWindow.ShowDialog();
     }
 }

@@ -84,12 +84,12 @@ namespace GARTARIA
             //  加入循环支持
             do
             {
-                Operate_OutBookWindow windowModel = new(menuWorkPageModel.User)
+                Operate_OutBookWindow window = new(menuWorkPageModel.User)
                 {
                     Owner = Application.Current.MainWindow
                 };
 
-                result = windowModel.ShowDialog();
+                result = window.ShowDialog();
 
                 //  重显示
                 if (result == true)
@@ -161,23 +161,23 @@ namespace GARTARIA
             }
 
             //  有用户信息
-            DatabaseModels.UserTimes ans;
+            DatabaseModels.UserTimes userTime;
             using (SqlSugarClient sqlSugarClient = SqlSugarClientHelper.NewSqlSugarClient())
             {
-                ans = await sqlSugarClient.Queryable<DatabaseModels.UserTimes>().
+                userTime = await sqlSugarClient.Queryable<DatabaseModels.UserTimes>().
                                                        Where(d => d.StoreId == App.Session.StoreId).
                                                        Where(d => d.UserId == menuWorkPageModel.User.Id).
                                                        FirstAsync(d => d.OTime == null)!;
 
                 //  无记录，不能执行离场操作
-                if (ans is null)
+                if (userTime is null)
                 {
                     MessageWindowHelper.Show(Application.Current.MainWindow, "该会员无进场记录，无需离场操作！", false);
                     return;
                 }
             }
 
-            if (new Operate_OutStoreWindow(menuWorkPageModel.User, ans) { Owner = Application.Current.MainWindow }.ShowDialog() == true)
+            if (new Operate_OutStoreWindow(menuWorkPageModel.User, userTime) { Owner = Application.Current.MainWindow }.ShowDialog() == true)
             {
                 await menuWorkPageModel.QueryUserAsync();
             }

@@ -70,11 +70,10 @@ namespace GARTARIA
             {
                 using var db = SqlSugarClientHelper.NewSqlSugarClient();
                 // The lookup leaves out the store being edited, so keeping its own name is
-                // allowed. Any other store with the same name stops the save. Despite its name,
-                // count holds the matching row or null.
-                var count = await db.Queryable<Stores>().FirstAsync(d => d.Name == storeAddWindowModel.Name && d.Id != editStoreId);
+                // allowed. Any other store with the same name stops the save.
+                var sameNameStore = await db.Queryable<Stores>().FirstAsync(d => d.Name == storeAddWindowModel.Name && d.Id != editStoreId);
                 {
-                    if (count != null)
+                    if (sameNameStore != null)
                     {
                         MessageWindowHelper.Show(this, "名称已存在");
                         return;
@@ -101,9 +100,9 @@ namespace GARTARIA
             {
                 using var db = SqlSugarClientHelper.NewSqlSugarClient();
                 // In add mode, any existing store with this name blocks the insert.
-                var count = await db.Queryable<Stores>().FirstAsync(d => d.Name == storeAddWindowModel.Name);
+                var sameNameStore = await db.Queryable<Stores>().FirstAsync(d => d.Name == storeAddWindowModel.Name);
                 {
-                    if (count != null)
+                    if (sameNameStore != null)
                     {
                         MessageWindowHelper.Show(this, "名称已存在");
                         return;

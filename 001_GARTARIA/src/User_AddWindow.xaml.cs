@@ -80,17 +80,17 @@ namespace GARTARIA
                 using var db = SqlSugarClientHelper.NewSqlSugarClient();
                 // The phone is checked before the card number, and both lookups leave out the
                 // member being edited. When both clash, only the phone message appears.
-                var count = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.Phone == userAddWindowModel.Phone && d.Id != editUserId);
+                var samePhoneUser = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.Phone == userAddWindowModel.Phone && d.Id != editUserId);
                 {
-                    if (count != null)
+                    if (samePhoneUser != null)
                     {
                         MessageWindowHelper.Show(this, "手机已存在");
                         return;
                     }
                 }
                 {
-                    var countIC = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.IC == userAddWindowModel.IC && d.Id != editUserId);
-                    if (countIC != null)
+                    var sameICUser = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.IC == userAddWindowModel.IC && d.Id != editUserId);
+                    if (sameICUser != null)
                     {
                         MessageWindowHelper.Show(this, "IC卡号已存在");
                         return;
@@ -123,17 +123,17 @@ namespace GARTARIA
             else
             {
                 using var db = SqlSugarClientHelper.NewSqlSugarClient();
-                var count = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.Phone == userAddWindowModel.Phone);
+                var samePhoneUser = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.Phone == userAddWindowModel.Phone);
                 {
-                    if (count != null)
+                    if (samePhoneUser != null)
                     {
                         MessageWindowHelper.Show(this, "手机已存在");
                         return;
                     }
                 }
                 {
-                    var countIC = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.IC == userAddWindowModel.IC);
-                    if (countIC != null)
+                    var sameICUser = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.IC == userAddWindowModel.IC);
+                    if (sameICUser != null)
                     {
                         MessageWindowHelper.Show(this, "IC卡号已存在");
                         return;
@@ -181,24 +181,24 @@ namespace GARTARIA
         {
             // The GUID is chosen before the camera window opens, so the same name serves as the
             // file name passed to PhotographWindow, the COS key and the final URL.
-            Guid g = Guid.NewGuid();
-            var exportWindow = new PhotographWindow(g.ToString() + ".jpg")
+            Guid photoId = Guid.NewGuid();
+            var photographWindow = new PhotographWindow(photoId.ToString() + ".jpg")
             {
                 Owner = this
             };
-            if (exportWindow.ShowDialog() == true)
+            if (photographWindow.ShowDialog() == true)
             {
                 try
                 {
                     string bucket = "YOUR_BUCKET-APPID"; //存储桶名称，由bucketname-appid组成，可以在COS控制台查看（https://console.cloud.tencent.com/cos5/bucket）
-                    string key = g.ToString() + ".jpg"; //存储在COS的对象键（Key）。 在 COS 控制台中，对象键（Key）是对象（Object）在存储桶中的完整路径，路径包括目录和文件名。例如事例中对象的键，存储在 exampledir1 下，因此键为 exampledir1/exampleobject.txt，如果存储在根目录下，即文件名： exampleobject.txt。详情请参考 https://www.qcloud.com/document/product/436/13324
+                    string key = photoId.ToString() + ".jpg"; //存储在COS的对象键（Key）。 在 COS 控制台中，对象键（Key）是对象（Object）在存储桶中的完整路径，路径包括目录和文件名。例如事例中对象的键，存储在 exampledir1 下，因此键为 exampledir1/exampleobject.txt，如果存储在根目录下，即文件名： exampleobject.txt。详情请参考 https://www.qcloud.com/document/product/436/13324
                     var meta = new HeadObjectRequest(bucket, key);
                     // The head request on that key must return without throwing before Pic is set.
                     // Any exception is logged, a failure message is shown and Pic keeps its old
                     // value.
                     var result = CosXmlHelper.GetCosXml().HeadObject(meta); // result.eTag是文件的哈希值
 
-                    userAddWindowModel.Pic = "https://photos.example/" + g.ToString() + ".jpg";
+                    userAddWindowModel.Pic = "https://photos.example/" + photoId.ToString() + ".jpg";
                 }
                 catch (Exception ex)
                 {
@@ -210,16 +210,16 @@ namespace GARTARIA
 
         private async void Scan_Click(object sender, RoutedEventArgs e)
         {
-            Guid g = Guid.NewGuid();
-            var exportWindow = new ScanToPhoneWindow(g.ToString() + ".jpg")
+            Guid photoId = Guid.NewGuid();
+            var scanToPhoneWindow = new ScanToPhoneWindow(photoId.ToString() + ".jpg")
             {
                 Owner = this
             };
-            if (exportWindow.ShowDialog() == true)
+            if (scanToPhoneWindow.ShowDialog() == true)
             {
                 // No COS call is made here. Pic takes the URL for the generated name whenever
                 // ScanToPhoneWindow returns true.
-                userAddWindowModel.Pic = "https://photos.example/" + g.ToString() + ".jpg";
+                userAddWindowModel.Pic = "https://photos.example/" + photoId.ToString() + ".jpg";
             }
         }
 

@@ -36,9 +36,9 @@ namespace GARTARIA.ViewModels
         [RelayCommand]
         public void Edit(Window owner)
         {
-            var b=new Account_AddWindow(this) { Owner=owner }.ShowDialog();
+            var result=new Account_AddWindow(this) { Owner=owner }.ShowDialog();
             // ShowDialog returns a nullable bool, so a false or null result sends no message.
-            if (b==true)
+            if (result==true)
             {
                 WeakReferenceMessenger.Default.Send(new AccountInfoModelChangedMessage(this));
             }
@@ -60,13 +60,13 @@ namespace GARTARIA.ViewModels
                 using (var db = SqlSugarClientHelper.NewSqlSugarClient())
                 {
                     //判断该用户是否被使用过，如果被使用过，无法删除
-                    var c1 = db.UnionAll(
+                    var accountIsUsed = db.UnionAll(
                                    db.Queryable<UserOperates>().Select(d => new AccountInfoModel { Id = d.AccountId }),
                                    db.Queryable<UserRents>().Select(d => new AccountInfoModel { Id = d.AccountId }),
                                    db.Queryable<UserTimes>().Select(d => new AccountInfoModel { Id = d.AccountId }),
                                    db.Queryable<UserTrades>().Select(d => new AccountInfoModel { Id = d.AccountId }))
                                .AnyAsync(d => d.Id == this.Id);
-                    if (await c1)
+                    if (await accountIsUsed)
                     {
                         MessageWindowHelper.Show(owner, "资源被占用，无法删除！", false);
                         return;

@@ -223,14 +223,13 @@ public partial class BookAddWindowModel : ObservableValidator
                     if (Count != EditBookCount)
                     {
                         // For example, EditBookCount 5 and Count 3 give a row of -2 noted 5 → 3.
-                        var val = Count - EditBookCount;
                         await db.Insertable(
                             new DatabaseModels.BookStocks
                             {
                                 Id = Guid.NewGuid(),
                                 AccountId = App.Session.AccountId,
                                 BookId = editBookId!.Value,
-                                Count = val,
+                                Count = Count - EditBookCount,
                                 CTime = DateTime.Now,
                                 Note = $"编辑图书（{EditBookCount} → {Count}）",
                             })
@@ -272,7 +271,7 @@ public partial class BookAddWindowModel : ObservableValidator
                     db.BeginTran();
                     // The Id is generated here so the stock row can reference the book inside the
                     // same transaction.
-                    var book1 = new DatabaseModels.Books
+                    var newBook = new DatabaseModels.Books
                     {
                         Id = Guid.NewGuid(),
                         Author = Author,
@@ -288,7 +287,7 @@ public partial class BookAddWindowModel : ObservableValidator
                         StoreId = StoreId,
                         CTime = CTime
                     };
-                    _ = await db.Insertable(book1)
+                    _ = await db.Insertable(newBook)
 
                         .ExecuteCommandAsync();
                     // Only a positive starting count is logged, so Count 4 gives a +4 row noted 0
@@ -300,10 +299,10 @@ public partial class BookAddWindowModel : ObservableValidator
                             {
                                 Id = Guid.NewGuid(),
                                 AccountId = App.Session.AccountId,
-                                BookId = book1.Id,
-                                Count = book1.Count,
+                                BookId = newBook.Id,
+                                Count = newBook.Count,
                                 CTime = DateTime.Now,
-                                Note = $"添加图书（0 → {book1.Count}）",
+                                Note = $"添加图书（0 → {newBook.Count}）",
                             }).ExecuteCommandAsync();
                     }
                     db.CommitTran();

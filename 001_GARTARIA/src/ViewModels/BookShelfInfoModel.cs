@@ -19,9 +19,9 @@ namespace GARTARIA.ViewModels
         [RelayCommand]
         public void Edit(Window owner)
         {
-            Window frm = new BookShelf_EditWindow(this) { Owner = owner };
-            bool? r = frm.ShowDialog();
-            if (r == true)
+            Window window = new BookShelf_EditWindow(this) { Owner = owner };
+            bool? result = window.ShowDialog();
+            if (result == true)
             {
                 // Sent only when the dialog returns true, carrying this same row instance.
                 WeakReferenceMessenger.Default.Send(new BookShelfInfoChangedMessage(this));

@@ -95,7 +95,7 @@ namespace GARTARIA.ViewModels
                 opRechargeWindow.ShowDialog();
                 return;
             }
-            var oldCancelDate = user.Expire;
+            var oldExpire = user.Expire;
             user.Balance -= Amount;
             user.Expire = Expire;
             try
@@ -124,7 +124,7 @@ namespace GARTARIA.ViewModels
                     AccountId = App.Session.AccountId,
                     Amount = Amount,
                     Count = Month,
-                    Desc = $"会员到期（{oldCancelDate:yyyy-MM-dd}→{user.Expire:yyyy-MM-dd}）",
+                    Desc = $"会员到期（{oldExpire:yyyy-MM-dd}→{user.Expire:yyyy-MM-dd}）",
                     Operate = "续期",
                     OTime = DateTime.Now
                 }).ExecuteCommandAsync();
@@ -134,10 +134,10 @@ namespace GARTARIA.ViewModels
 
                 db.CommitTran();
             }
-            catch (Exception cex)
+            catch (Exception ex)
             {
                 db.RollbackTran();
-                NLog.LogManager.GetCurrentClassLogger().Error(cex);
+                NLog.LogManager.GetCurrentClassLogger().Error(ex);
                 MessageWindowHelper.Show(owner, "操作失败，请稍后再试！", false);
                 return;
             }

@@ -104,13 +104,13 @@ namespace GARTARIA.ViewModels
         [RelayCommand]
         public async Task Sell(Window owner)
         {
-            UserInfoModel u;
-            IList<UserRentInfoModel> users;
+            UserInfoModel user;
+            IList<UserRentInfoModel> userRents;
             using (var db = SqlSugarClientHelper.NewSqlSugarClient())
             {
                 // FirstAsync with a predicate gives null when no member matches UserId, which the
                 // check below relies on.
-                u = await db.Queryable<Users>().Select(d => new UserInfoModel
+                user = await db.Queryable<Users>().Select(d => new UserInfoModel
                 {
                     Id = d.Id,
                     IC = d.IC,
@@ -123,7 +123,7 @@ namespace GARTARIA.ViewModels
                     Phone = d.Phone,
                     Sex = d.Sex
                 }).FirstAsync(d => d.Id == UserId);
-                if (u == null)
+                if (user == null)
                 {
                     MessageWindowHelper.Show(App.Current.MainWindow, "没有查到会员信息！", false);
                     return;
@@ -132,7 +132,7 @@ namespace GARTARIA.ViewModels
                 // This loan is fetched again by Id rather than reused from this row. It must
                 // belong to a book of the session's store and still have no return time, so a loan
                 // returned in the meantime gives an empty list.
-                users = await db.Queryable<UserRents>()
+                userRents = await db.Queryable<UserRents>()
                     .LeftJoin<Books>((s, b) => s.BookId == b.Id)
                     .LeftJoin<Accounts>((s, b, a) => s.AccountId == a.Id)
                     .LeftJoin<Users>((s, b, a, u) => s.UserId == u.Id)
@@ -158,7 +158,7 @@ namespace GARTARIA.ViewModels
                         UserIC = u.IC,
                         UserName = u.Name
                     }).ToListAsync();
-                if (users.Count == 0)
+                if (userRents.Count == 0)
                 {
                     MessageWindowHelper.Show(App.Current.MainWindow, "没有查到借书记录！", false);
                     return;
@@ -167,8 +167,8 @@ namespace GARTARIA.ViewModels
 
             // The connection is already disposed here, so the dialog only receives the loaded
             // objects.
-            bool? res = new Operate_InBookWindow(u, users, true){ Owner = Application.Current.MainWindow }.ShowDialog();
-            if (res == true)
+            bool? result = new Operate_InBookWindow(user, userRents, true){ Owner = Application.Current.MainWindow }.ShowDialog();
+            if (result == true)
             {
                 // Only a confirmed dialog notifies other screens. Cancelling or closing leaves
                 // them untouched.

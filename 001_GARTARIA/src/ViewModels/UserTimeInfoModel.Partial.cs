@@ -37,7 +37,7 @@ namespace GARTARIA.ViewModels
         public async Task OutStore()
         {
             using var dbClient = SqlSugarClientHelper.NewSqlSugarClient();
-            var m = await dbClient.Queryable<DatabaseModels.Users>().
+            var user = await dbClient.Queryable<DatabaseModels.Users>().
                 Select(d => new UserInfoModel()
                 {
                     Id = d.Id,
@@ -51,7 +51,7 @@ namespace GARTARIA.ViewModels
                     Pic = d.Pic,
                     Sex = d.Sex,
                 }).FirstAsync(d => d.Id == UserId);
-            if (m == null)
+            if (user == null)
             {
                 MessageWindowHelper.Show(App.Current.MainWindow, "没有查到会员信息！", false);
                 return;
@@ -65,7 +65,7 @@ namespace GARTARIA.ViewModels
                 return;
             }
 
-            var result = new Operate_OutStoreWindow(m, userTime) { Owner = Application.Current.MainWindow }.ShowDialog();
+            var result = new Operate_OutStoreWindow(user, userTime) { Owner = Application.Current.MainWindow }.ShowDialog();
             if (result == true)
             {
                 CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Send(new ValueChangedMessages.UserTimeInfoModelChangedMessage(this));
