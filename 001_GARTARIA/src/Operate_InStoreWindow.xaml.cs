@@ -47,7 +47,7 @@ namespace GARTARIA
         {
             using (var db = SqlSugarClientHelper.NewSqlSugarClient())
             {
-                var u = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.Id == operateInStoreWindowModel.User.Id);
+                var user = await db.Queryable<DatabaseModels.Users>().FirstAsync(d => d.Id == operateInStoreWindowModel.User.Id);
                 try
                 {
                     //开启事务
@@ -59,7 +59,7 @@ namespace GARTARIA
                         AccountId = App.Session.AccountId,
                         StoreId = App.Session.StoreId!.Value,
                         Id = Guid.NewGuid(),
-                        UserId = u.Id,
+                        UserId = user.Id,
                         ITime = operateInStoreWindowModel.ITime,
                         Note = operateInStoreWindowModel.Note,
                         OTime = null,
@@ -69,7 +69,7 @@ namespace GARTARIA
                     await db.Insertable(new DatabaseModels.UserOperates
                     {
                         Id = Guid.NewGuid(),
-                        UserId = u.Id,
+                        UserId = user.Id,
                         StoreId = App.Session.StoreId!.Value,
                         AccountId = App.Session.AccountId,
                         Count = 1,
