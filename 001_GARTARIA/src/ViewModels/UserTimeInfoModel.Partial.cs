@@ -68,7 +68,7 @@ namespace GARTARIA.ViewModels
             var result = new Operate_OutStoreWindow(user, userTime) { Owner = Application.Current.MainWindow }.ShowDialog();
             if (result == true)
             {
-                CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Send(new ValueChangedMessages.UserTimeInfoModelChangedMessage(this));
+                WeakReferenceMessenger.Default.Send(new ValueChangedMessages.UserTimeInfoModelChangedMessage(this));
             }
         }
     }
